@@ -61,13 +61,13 @@ namespace Braritor.Data
         /// 레코드 클래스를 인스턴스화합니다.
         /// </summary>
         protected _TagAlarmTraceLogBase()
-            : base(TraceLogTypes.Alarm) { }
+            : base(TraceLogTypes.TagAlarm) { }
 
         /// <summary>
         /// 레코드 클래스를 인스턴스화합니다.
         /// </summary>
         public _TagAlarmTraceLogBase(_TagAlarmTraceLogBase item)
-            : base(TraceLogTypes.Alarm, item)
+            : base(TraceLogTypes.TagAlarm, item)
         {
             if (item != null)
             {

@@ -34,6 +34,10 @@ namespace Braritor.Interface
         /// </summary>
         ExistName,
         /// <summary>
+        /// 메시지 길이 오류
+        /// </summary>
+        MessageLength,
+        /// <summary>
         /// 알수 없는 오류
         /// </summary>
         Error = 0xE0,

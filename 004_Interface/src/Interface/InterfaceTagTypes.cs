@@ -40,6 +40,10 @@ namespace Braritor.Interface
         /// </summary>
         Audio = 23,
         /// <summary>
+        /// 양방향 인덱스
+        /// </summary>
+        BidirectionalIndex = 24,
+        /// <summary>
         /// 문자1
         /// </summary>
         String1 = 37,

@@ -155,6 +155,7 @@ namespace Braritor.IO.Base
                 case InterfaceFormatTypes.UInt64: val = ((System.UInt64)data).ToString(); break;
                 case InterfaceFormatTypes.FP32: val = ((System.Single)data).ToString(); break;
                 case InterfaceFormatTypes.FP64: val = ((System.Double)data).ToString(); break;
+                case InterfaceFormatTypes.Boolean:
                 case InterfaceFormatTypes.Bit: val = ((bool)data ? 1 : 0).ToString(); break;
                 case InterfaceFormatTypes.ASCII: val = (data.ToString()); break;
                 case InterfaceFormatTypes.SmartBit: val = ((Byte)data).ToString(); break;

@@ -1,4 +1,3 @@
-using Braritor.Data.Unit;
 using Braritor.Data.Tag;
 
 

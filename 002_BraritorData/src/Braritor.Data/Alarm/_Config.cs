@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System;
 using System.Xml.Linq;
 using Braritor.Util;
-using Braritor.Data.Unit;
 
 
 

@@ -1,7 +1,6 @@
 using System.Xml.Linq;
 using System;
 using Braritor.Util;
-using Braritor.Data.Unit;
 
 
 

@@ -204,7 +204,7 @@ namespace Braritor.Interface
                                 items.AddRange(Encoding.UTF8.GetBytes(this.UID));
                                 items.Add((byte)Encoding.UTF8.GetByteCount(this.ModuleName));
                                 items.AddRange(Encoding.UTF8.GetBytes(this.ModuleName));
-                                this.Send(this.CreateBytesMessage(InterfaceCommands.Alive, (uint)AliveCodes.AuthenticationEx, this._Packet.Encrypting(items.ToArray(), message.Data)));
+                                this.Send(this.CreateBytesMessage(InterfaceCommands.Alive, (uint)AliveCodes.Authentication2, this._Packet.Encrypting(items.ToArray(), message.Data)));
                                 break;
                         }
                         break;
@@ -362,7 +362,7 @@ namespace Braritor.Interface
                 case InterfaceFormatTypes.UInt64:
                     return BitConverter.ToUInt64(data, 0);
                 case InterfaceFormatTypes.Int8:
-                    return data[0];
+                    return (sbyte)data[0];
                 case InterfaceFormatTypes.Int16:
                     return BitConverter.ToInt16(data, 0);
                 case InterfaceFormatTypes.Int32:
@@ -380,7 +380,7 @@ namespace Braritor.Interface
                 case InterfaceFormatTypes.Bytes:
                     return data;
                 case InterfaceFormatTypes.Bit:
-                    return data[0];
+                    return (data[0] > 0);
                 case InterfaceFormatTypes.Json:
                     return Encoding.Unicode.GetString(data);
             }
@@ -477,7 +477,7 @@ namespace Braritor.Interface
                     this.Send(
                         this.CreateBytesMessage(
                             InterfaceCommands.Sync,
-                            (uint)SyncCodes.ChangeForIndex,
+                            (uint)SyncCodes.TagData,
                             values.SelectMany(d => d.GetBytes()).ToArray()
                         )
                     );
@@ -506,7 +506,7 @@ namespace Braritor.Interface
                     this.Send(
                         this.CreateBytesMessage(
                             InterfaceCommands.Sync,
-                            (uint)SyncCodes.ChangeForName,
+                            (uint)SyncCodes.TagDataEx,
                             values.SelectMany(d => d.GetBytes()).ToArray()
                         )
                     );
@@ -524,7 +524,7 @@ namespace Braritor.Interface
             switch (this.SecurityType)
             {
                 case InterfaceSecurityTypes.AsymmetricKey:
-                    this.Send(this.CreateBytesMessage(InterfaceCommands.Alive, (uint)AliveCodes.Register, this._Packet.GetAsymmetricPublicKey()));
+                    this.Send(this.CreateBytesMessage(InterfaceCommands.Alive, (uint)AliveCodes.Registration, this._Packet.GetAsymmetricPublicKey()));
                     break;
                 default:
                     // 명수 + 모듈 이름

@@ -153,7 +153,9 @@ namespace Braritor.Interface
 
         private Message _DataParsorV1(byte[] bytes, out int size)
         {
-            return _ParseMessage(bytes, out size);
+            Message message = _ParseMessage(bytes.Skip(1).ToArray(), out size); // toss [STX]
+            size += 2; // [STX], [ETX]
+            return message;
         }
 
         private Message _DataParsorV2(byte[] bytes, out int size)
@@ -423,7 +425,7 @@ namespace Braritor.Interface
 
         internal byte[] CreateChangeMessage(uint index, InterfaceFormatTypes formatType, byte[] data)
         {
-            return CreateMessage((Byte)InterfaceCommands.ChangeRequest, index, formatType, data);
+            return CreateMessage((Byte)InterfaceCommands.Change, index, formatType, data);
         }
 
         internal byte[] CreateChangeMessage(string name, InterfaceFormatTypes formatType, byte[] data)
@@ -437,7 +439,7 @@ namespace Braritor.Interface
             {
                 bytes.AddRange(data);
             }
-            return CreateMessage((Byte)InterfaceCommands.ChangeNameRequest, (UInt32)0, InterfaceFormatTypes.Bytes, bytes.ToArray());
+            return CreateMessage((Byte)InterfaceCommands.ChangeEx, (UInt32)0, InterfaceFormatTypes.Bytes, bytes.ToArray());
         }
 
         private static byte[] _CreateMessageV1(Byte system, Byte command, UInt32 code, InterfaceFormatTypes formatType, byte[] bytes)

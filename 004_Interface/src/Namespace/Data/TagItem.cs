@@ -33,6 +33,7 @@ namespace Braritor.Interface.Data
                 case InterfaceTagTypes.Post:
                 case InterfaceTagTypes.String1:
                 case InterfaceTagTypes.Composite:
+                case InterfaceTagTypes.BidirectionalIndex:
                     Set(index, name, itemType);
                     break;
                 default:
