@@ -25,10 +25,10 @@ namespace Braritor.Tests
         internal static void Initialize()
         {
             // 프로그램처럼 Logger 를 먼저 설정한다: SetPath 전에는 Trace 호출이 예외를 던진다.
-            Logger.Trace.SetUsing(true);
-            Logger.Trace.SetPath(LogPath);
-            Logger.Trace.SetEncoding(Encoding.UTF8);
-            Logger.Trace.SetPeriod(1);
+            global::Logger.Trace.SetUsing(true);
+            global::Logger.Trace.SetPath(LogPath);
+            global::Logger.Trace.SetEncoding(Encoding.UTF8);
+            global::Logger.Trace.SetPeriod(1);
         }
 
         /// <summary>

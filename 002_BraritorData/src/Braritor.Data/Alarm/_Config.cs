@@ -275,6 +275,14 @@ namespace Braritor.Data.Alarm
         /// <param name="config">아이템 기본 정보</param>
         public void Update(Config config)
         {
+            if (config != null)
+            {
+                IsUseAlarm = config.IsUseAlarm;
+                IsUseAlarmBeep = config.IsUseAlarmBeep;
+                WarningBeep = config.WarningBeep;
+                CautionBeep = config.CautionBeep;
+                IsUseAlarmPopup = config.IsUseAlarmPopup;
+            }
         }
 
         #endregion

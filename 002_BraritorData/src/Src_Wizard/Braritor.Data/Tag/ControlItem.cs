@@ -117,7 +117,7 @@ namespace Braritor.Data.Tag
         /// </summary>
         /// <param name="row">Tag DataRow</param>
         protected ControlItem(DataRow row)
-            : this()
+            : this(null, null)
         {
             Id = row.Field<int>("id");
             IsEnable = row.Field<bool>("is_enable");
@@ -158,14 +158,17 @@ namespace Braritor.Data.Tag
         /// </summary>
         /// <param name="element">Tag XElement</param>
         protected ControlItem(XElement element)
-            : this()
+            : this(null, element)
         {
         }
 
         /// <summary>
         /// 생성자
         /// </summary>
-        private ControlItem()
+        /// <param name="version">버전</param>
+        /// <param name="element">Tag XElement</param>
+        private ControlItem(string version, XElement element)
+            : base(version, element)
         {
             SyncCount = _DEFAULT_SYNC_TIME;
             SyncCheckedCount = _DEFAULT_SYNC_TIME;

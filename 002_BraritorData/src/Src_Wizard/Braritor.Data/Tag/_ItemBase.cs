@@ -898,7 +898,7 @@ namespace Braritor.Data.Tag
                 Index = element.Attribute("index").UInt32();
                 ControlLevel = element.Attribute("control-level").Int32();
 
-                IsUseEcho = element.Attribute("echo").Boolean();
+                IsUseEcho = element.Attribute("is-use-echo").Boolean();
 
                 InitIsUse = element.Attribute("init-is-use").Boolean();
                 InitUseLast = element.Attribute("init-use-last").Boolean();
@@ -1037,6 +1037,7 @@ namespace Braritor.Data.Tag
         {
             return new XAttribute[]
             {
+                new XAttribute("extern-is-use", ExternIsUse),
                 new XAttribute("extern-tag-name", ExternTagName),
                 new XAttribute("extern-index", ExternIndex),
                 new XAttribute("extern-number", ExternNumber),
