@@ -51,9 +51,9 @@ namespace Braritor.Util
                 string temp = name;
                 int index = 1;
                 string dir_p = Path.Combine(path, temp + index);
-                while ((0 < limit ? index < limit : true) && Directory.Exists(dir_p))
+                while ((0 < limit ? index <= limit : true) && Directory.Exists(dir_p))
                 {
-                    dir_p = Path.Combine(path, temp + index++);
+                    dir_p = Path.Combine(path, temp + ++index);
                 }
 
                 if (0 < limit && index > limit)

@@ -16,7 +16,7 @@ namespace Braritor.Util
             var results = new List<MatchData>();
             try
             {
-                var matches = _TagNameExpression.Matches(Environment.NewLine + originData);
+                var matches = _TagNameExpression.Matches("\r\n" + originData);
                 foreach (Match match in matches)
                 {
                     if (match.Index <= -1)
@@ -41,7 +41,7 @@ namespace Braritor.Util
 
             try
             {
-                var _origin = Environment.NewLine + originData;
+                var _origin = "\r\n" + originData;
                 var matchs = _RegxOther.Matches(_origin).Cast<Match>()
                     .Select(m => new TagMatchData(originName, originData, m, m.Value.Split(new[] {'.'}, 2)));
                 results.AddRange(matchs);
@@ -57,7 +57,7 @@ namespace Braritor.Util
         public static string ReplaceScript(string origin)
         {
             var _origin = origin;
-            var _tmp = Environment.NewLine + _origin;
+            var _tmp = "\r\n" + _origin;
             var matchs = _RegxOther.Matches(_tmp).Cast<Match>()
                 .Select(m => new TagMatchData(string.Empty, _origin, m, m.Value.Split(new[] {'.'}, 2)));
             foreach (var match in matchs)

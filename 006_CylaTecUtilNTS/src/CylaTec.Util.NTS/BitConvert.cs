@@ -41,7 +41,7 @@ namespace Braritor.Util
         public static byte[] Unsigned24(UInt32 value)
         {
             var orig = BitConverter.GetBytes(value);
-            return new byte[] { orig[3], orig[2], orig[1] };
+            return new byte[] { orig[2], orig[1], orig[0] };
         }
 
         public static byte[] Unsigned32(UInt32 value)

@@ -187,7 +187,7 @@ namespace Braritor.Util
                     {
                         case RepeatTypes.Weekly:
                             if (Week < (int)now1.DayOfWeek)
-                                datetime = now1.AddDays(7 - (int)now1.DayOfWeek - Week);
+                                datetime = now1.AddDays(7 - (int)now1.DayOfWeek + Week);
                             else if ((int)now1.DayOfWeek < Week)
                                 datetime = now1.AddDays(Week - (int)now1.DayOfWeek);
                             else
