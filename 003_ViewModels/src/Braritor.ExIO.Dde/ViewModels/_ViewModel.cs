@@ -233,7 +233,7 @@ namespace Braritor.ExIO.Dde
 
         public ViewModel()
         {
-            Connector = new Module(Name, (byte)IODriverSystems.IO);
+            Connector = new Module(Name, (byte)IODriverSystems.IODriver);
             Connector.ErrorCode += _Connector_ErrorCode;
             Connector.Disconnected += _Connector_Disconnected;
             Connector.Connected += _Connector_Connected;
@@ -798,7 +798,7 @@ namespace Braritor.ExIO.Dde
         private void _SetIOData(DataRow row)
         {
             var commSystem = (IODriverSystems)row.Field<byte>("driver_system");
-            if (commSystem == IODriverSystems.IO)
+            if (commSystem == IODriverSystems.IODriver)
             {
                 var driverType = (IODriverTypes)(row.Field<byte>("driver_type"));
                 var serviceName = row.Field<string>("service_name");
@@ -807,11 +807,11 @@ namespace Braritor.ExIO.Dde
                 {
                     switch (driverType)
                     {
-                        case IODriverTypes.DdeServerMode:
+                        case IODriverTypes.DdeServer:
                             DriverItem = new DdeServerMode(row) { UseEcho = Config.UseEcho };
                             break;
 
-                        case IODriverTypes.DdeClientMode:
+                        case IODriverTypes.DdeClient:
                             DriverItem = new DdeClientMode(row) { UseEcho = false };
                             break;
                     }
