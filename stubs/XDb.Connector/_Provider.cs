@@ -11,12 +11,16 @@ namespace XDb.Connector
     /// </summary>
     public class _Provider
     {
-        #region 프로퍼티
+        #region 필드
 
         /// <summary>
         /// 연결 문자열
         /// </summary>
-        protected string _ConnectionString { get; private set; }
+        private readonly string _ConnectionString;
+
+        #endregion
+
+        #region 프로퍼티
 
         /// <summary>
         /// 오류 메시지
