@@ -13,7 +13,10 @@ namespace Braritor.Data
         public FormatTypes RecordingType { get; private set; }
 
         protected _TagAlarmData(_TagAlarmData item)
-            : base(item) { }
+            : base(item)
+        {
+            if (item != null) RecordingType = item.RecordingType;
+        }
 
         protected _TagAlarmData(FormatTypes recordingType)
         {

@@ -375,6 +375,7 @@ namespace Braritor.ExIO.Dde
                     switch (command)
                     {
                         case IODriverCommands.Activate:
+                            _ActivateTagData(new Guid(data));
                             break;
 
                         case IODriverCommands.Deactivate:
@@ -484,7 +485,7 @@ namespace Braritor.ExIO.Dde
 
         private _IOTagItemBase _GetTag(string name)
         {
-            return Tags.SingleOrDefault(t => name.Equals(t.Name));
+            return Tags.SingleOrDefault(t => name.Equals(string.Format("{0} {1}", t.IOCode.ToString("N"), t.Name)));
         }
 
         private void _OnValueChanged(_IOTagItemBase item, string value)
@@ -507,7 +508,7 @@ namespace Braritor.ExIO.Dde
 
                 foreach (_IOTagItemBase t in item.Tags)
                 {
-                    Connector?.ReleaseTag(t.Name);
+                    Connector?.ReleaseTag(string.Format("{0} {1}", item.Code.ToString("N"), t.Name));
 
                     t.ValueChanged = null;
 
@@ -534,6 +535,33 @@ namespace Braritor.ExIO.Dde
                 }
 
                 Logger.Trace.Message(string.Format("Added tags, TOTAL::{0}", Tags.Count));
+            }
+        }
+
+        private bool _ActivateTagData(Guid code)
+        {
+            try
+            {
+                if (DriverItem != null && DriverItem.Code == code)
+                {
+                    _ReleaseTags(DriverItem);
+
+                    DriverItem?.ActivateTagData(Config.DatabaseType, Config.DatabaseConnectionString);
+
+                    _SetTags(DriverItem);
+                }
+                else
+                {
+                    Logger.Trace.Message(string.Format("{0}, Not exists io-data - {1} (in activate tag data)", this, code));
+                }
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.Trace.Error(string.Format("Error on, Activate tag - {0}", e.Message));
+
+                return false;
             }
         }
 
@@ -625,6 +653,25 @@ namespace Braritor.ExIO.Dde
         {
             try
             {
+                Logger.Trace.Message(string.Format("{0}, Activate io-data({1})", this, code));
+
+                if (DriverItem == null)
+                {
+                    var datasource = new IODriverModel(Config.DatabaseType, Config.DatabaseConnectionString);
+                    var items = datasource.GetItems(code);
+                    if (items == null)
+                    {
+                        throw new Exception(datasource.ErrorMessage);
+                    }
+
+                    foreach (DataRow row in items.Rows)
+                    {
+                        _SetIOData(row);
+                    }
+
+                    if (State == true) DriverItem?.Start();
+                }
+
                 return true;
             }
             catch (Exception e)
@@ -639,6 +686,25 @@ namespace Braritor.ExIO.Dde
         {
             try
             {
+                Logger.Trace.Message(string.Format("{0}, Activate io-data - {1}", this, "All"));
+
+                if (DriverItem == null)
+                {
+                    var datasource = new IODriverModel(Config.DatabaseType, Config.DatabaseConnectionString);
+                    var items = datasource.GetItems();
+                    if (items == null)
+                    {
+                        throw new Exception(datasource.ErrorMessage);
+                    }
+
+                    foreach (DataRow row in items.Rows)
+                    {
+                        _SetIOData(row);
+                    }
+
+                    if (State == true) DriverItem?.Start();
+                }
+
                 return true;
             }
             catch (Exception e)
