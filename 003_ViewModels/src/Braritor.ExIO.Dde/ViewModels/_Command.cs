@@ -36,7 +36,7 @@ namespace Braritor.ExIO.Dde
 
         public bool CanExecute(object parameter)
         {
-            return _CanExecute?.Invoke(parameter != null ? (T)parameter : default(T)) ?? false;
+            return _CanExecute?.Invoke(parameter != null ? (T)parameter : default(T)) ?? true;
         }
 
         public void Execute(object parameter)

@@ -302,7 +302,10 @@ namespace Braritor.ExIO.Dde
             {
                 Logger.Trace.Message("Authentication ok");
 
-                Connector?.SynchronizeOnIndex(Tags.Select(t => new IndexSyncItem((t as _IOTagItemBase).Index, InterfaceFormatTypes.String, Encoding.Unicode.GetBytes((t as _IOTagItemBase).Value ?? ""))));
+                lock (_TAGS_LOCK)
+                {
+                    Connector?.SynchronizeOnIndex(Tags.Select(t => new IndexSyncItem((t as _IOTagItemBase).Index, InterfaceFormatTypes.String, Encoding.Unicode.GetBytes((t as _IOTagItemBase).Value ?? ""))));
+                }
             }
             catch (Exception e)
             {
@@ -480,12 +483,18 @@ namespace Braritor.ExIO.Dde
 
         private _IOTagItemBase _GetTag(uint index)
         {
-            return Tags.SingleOrDefault(t => index.Equals(t.Index));
+            lock (_TAGS_LOCK)
+            {
+                return Tags.SingleOrDefault(t => index.Equals(t.Index));
+            }
         }
 
         private _IOTagItemBase _GetTag(string name)
         {
-            return Tags.SingleOrDefault(t => name.Equals(string.Format("{0} {1}", t.IOCode.ToString("N"), t.Name)));
+            lock (_TAGS_LOCK)
+            {
+                return Tags.SingleOrDefault(t => name.Equals(string.Format("{0} {1}", t.IOCode.ToString("N"), t.Name)));
+            }
         }
 
         private void _OnValueChanged(_IOTagItemBase item, string value)
@@ -512,7 +521,10 @@ namespace Braritor.ExIO.Dde
 
                     t.ValueChanged = null;
 
-                    Tags.Remove(t);
+                    lock (_TAGS_LOCK)
+                    {
+                        Tags.Remove(t);
+                    }
                 }
             }
         }
@@ -531,7 +543,10 @@ namespace Braritor.ExIO.Dde
 
                     t.ValueChanged = _OnValueChanged;
 
-                    Tags.Add(t);
+                    lock (_TAGS_LOCK)
+                    {
+                        Tags.Add(t);
+                    }
                 }
 
                 Logger.Trace.Message(string.Format("Added tags, TOTAL::{0}", Tags.Count));
@@ -961,8 +976,15 @@ namespace Braritor.ExIO.Dde
 
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Logger.Trace.Error(string.Format("Error on, Start - {0}", e.Message));
+
+                    _UnloadIOData();
+
+                    Connector?.Stop();
+
+                    State = false;
                 }
             });
         }
