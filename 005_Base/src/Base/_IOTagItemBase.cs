@@ -109,7 +109,7 @@ namespace Braritor.IO.Base
         {
             if (force || _ValueNew != value)
             {
-                _ValueOld = value;
+                _ValueOld = _ValueNew;
                 _ValueNew = value;
                 return true;
             }
