@@ -52,6 +52,30 @@ namespace Braritor.Tests.Interface
                 messages.Select(m => string.Format("{0}:{1}:{2}:{3}:{4}", m.System, m.Command, m.Code, m.FormatType, string.Join(",", m.Data))));
         }
 
+        [Theory]
+        [InlineData(InterfaceSecurityTypes.None, false)]
+        [InlineData(InterfaceSecurityTypes.Simple, false)]
+        [InlineData(InterfaceSecurityTypes.SymmetricKey, false)]
+        [InlineData(InterfaceSecurityTypes.AsymmetricKey, true)]
+        public void FrameSplitAcrossTwoReads_DecodesWhenWhole(InterfaceSecurityTypes type, bool keyExchanged)
+        {
+            var writer = _Set(_Writer, type, KEY);
+            var reader = keyExchanged ? _Exchanged : _Set(_Reader, type, KEY);
+            var session = keyExchanged ? SESSION : null;
+            var first = writer.CreateMessage(227, 2, 7, InterfaceFormatTypes.Bytes, new byte[] { 1, 2, 3 }, keyExchanged, session);
+            var second = writer.CreateMessage(229, 5, 8, InterfaceFormatTypes.Bytes, new byte[] { 4, 5, 6 }, keyExchanged, session);
+
+            var read1 = reader.GetReceivedData(first.Concat(second.Take(12)).ToArray());
+            var read2 = reader.GetReceivedData(second.Skip(12).ToArray());
+
+            Assert.Equal(new[] { "227:2:7:1,2,3", "|", "229:5:8:4,5,6" }, read1.Select(_Text).Append("|").Concat(read2.Select(_Text)));
+        }
+
+        private static string _Text(Message m)
+        {
+            return string.Format("{0}:{1}:{2}:{3}", m.System, m.Command, m.Code, string.Join(",", m.Data ?? new byte[0]));
+        }
+
         [Fact]
         public void SymmetricFrameReadWithAnotherKey_GivesNotTheMessage()
         {

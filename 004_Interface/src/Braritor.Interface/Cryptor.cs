@@ -239,7 +239,7 @@ namespace Braritor.Interface
             //秘钥
             string spanKey = key1.Length > kLen ? key1.Substring(kLen) : key1.PadRight(kLen);
             //IV
-            string spanIV = key2.Length > vLen ? key2.Substring(vLen) : key2.PadRight(vLen);
+            string spanIV = key2.Length > vLen ? key2.Substring(0, vLen) : key2.PadRight(vLen);
             byte[] keyBytes = key1.Length > 8 ? Encoding.UTF8.GetBytes(spanKey) : Encoding.Unicode.GetBytes(key1.PadRight(8));
             byte[] ivBytes = key2.Length > 8 ? Encoding.UTF8.GetBytes(spanIV) : Encoding.Unicode.GetBytes(key2.PadRight(8));
             return _Encrypting(data, keySize, keyBytes, ivBytes);
@@ -286,7 +286,7 @@ namespace Braritor.Interface
             //秘钥
             string spanKey = key1.Length > kLen ? key1.Substring(kLen) : key1.PadRight(kLen);
             //IV
-            string spanIV = key2.Length > vLen ? key2.Substring(vLen) : key2.PadRight(vLen);
+            string spanIV = key2.Length > vLen ? key2.Substring(0, vLen) : key2.PadRight(vLen);
             byte[] keyBytes = key1.Length > 8 ? Encoding.UTF8.GetBytes(spanKey) : Encoding.Unicode.GetBytes(key1.PadRight(8));
             byte[] ivBytes = key2.Length > 8 ? Encoding.UTF8.GetBytes(spanIV) : Encoding.Unicode.GetBytes(key2.PadRight(8));
             return _Descrypting(bytes, keySize, keyBytes, ivBytes);

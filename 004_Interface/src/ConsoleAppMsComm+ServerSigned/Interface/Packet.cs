@@ -84,9 +84,15 @@ namespace Braritor.Interface
 
                         Message messageObject = _DataParsor(_ReceivedBuffer.ToArray(), authentication, key, out size);
 
+                        if (_ReceivedBuffer.Count < size)
+                        {
+                            // 프레임이 다 오지 않음: 받은 바이트를 두고 다음 수신을 기다림
+                            return messages;
+                        }
+
                         if (null == messageObject)
                         {
-                            size = _ReceivedBuffer.Count;
+                            size = (0 < size) ? size : _ReceivedBuffer.Count; // 읽지 못한 프레임만 버림 (크기를 모르면 버퍼 전체)
                         }
                         else
                         {
@@ -219,6 +225,7 @@ namespace Braritor.Interface
                     break;
             }
             index += lengthOfLength;
+            size = index + length + 4 + 1; // 프레임 크기 (crc, [ETX]): 복호에 실패해도 이 크기로 다 받았는지 판단
             try
             {
                 if (0 < length)
@@ -236,6 +243,7 @@ namespace Braritor.Interface
             }
             catch (Exception)
             {
+                return null;
             }
 
             size = (null != bytes) ? bytes.Length : 0;
