@@ -1,4 +1,9 @@
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Braritor.Interface;
 using Xunit;
@@ -40,6 +45,54 @@ namespace Braritor.Tests.Interface
 
                 Assert.Equal(expected, Link.Wait(nock));
                 Assert.Equal(0, acks);
+            }
+        }
+
+        [Fact]
+        public void StopDuringSlowConnectThenStart_OnlyTheNewWorkerTalks()
+        {
+            // 대기열(backlog 0)이 찬 리스너: 모듈의 연결은 SYN 재전송(1, 3, 7초...)을 기다리며 멈춘다
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start(0);
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var filler = new TcpClient("127.0.0.1", port);
+            var module = new Module("m1", Link.SYSTEM, "127.0.0.1", port);
+            try
+            {
+                module.Start(100);
+                Thread.Sleep(300);
+                module.Stop(); // 연결 중인 작업자는 Join(5.1초)을 넘겨 남는다
+                listener.AcceptTcpClient().Dispose();
+                module.Start(100);
+
+                // 새 작업자와 남은 작업자가 모두 연결된다; 인증 요청을 보내는 것은 새 작업자 하나여야 한다
+                var clients = Enumerable.Range(0, 2).Select(i =>
+                {
+                    var accept = listener.AcceptTcpClientAsync();
+                    Assert.True(accept.Wait(10000), "no connection");
+                    return accept.Result;
+                }).ToList();
+                var reads = clients.Select(client =>
+                {
+                    client.ReceiveTimeout = 2000;
+                    try
+                    {
+                        return client.GetStream().Read(new byte[256], 0, 256);
+                    }
+                    catch (IOException)
+                    {
+                        return -1;
+                    }
+                }).ToList();
+                clients.ForEach(client => client.Dispose());
+
+                Assert.Equal(1, reads.Count(n => n > 0));
+            }
+            finally
+            {
+                module.Stop();
+                filler.Dispose();
+                listener.Stop();
             }
         }
 

@@ -184,7 +184,7 @@ namespace Braritor.Interface
 
                         lock (this._LOCK)
                         {
-                            if (!this._IsStarted)
+                            if (!this._IsStarted || this._Thread != Thread.CurrentThread)
                                 break;
 
                             this._Client = client;
@@ -208,6 +208,9 @@ namespace Braritor.Interface
                 }
                 catch (Exception ex)
                 {
+                    // 멈춘 뒤 Join 을 넘겨 남은 작업자: 다시 시작한 작업자의 연결을 건드리지 않고 끝냄
+                    if (this._Thread != Thread.CurrentThread)
+                        break;
                     if (this._IsStarted)
                         this._OnErrorMessage("Error on {0}, Connection - {1}", this._TitleName, ex.Message);
                 }
