@@ -49,6 +49,8 @@ namespace Braritor.Tests.Interface
         {
             Assert.Equal(ErrorCodes.NotSupportedFormat, _Module.SetTag(1, "image", InterfaceTagTypes.Image));
             Assert.Equal(ErrorCodes.Success, _Module.SetTag(2, "bi", InterfaceTagTypes.BidirectionalIndex));
+            Assert.Equal(ErrorCodes.Success, _Module.SetTag(4, "str", InterfaceTagTypes.String));
+            Assert.Equal(ErrorCodes.Success, _Module.Change("str", "v"));
             Assert.Equal(ErrorCodes.ExistName, _Module.SetTag(3, "bi", "d"));
             Assert.Equal(ErrorCodes.NotSupportedFormat, _Module.Change("bi", true));
         }

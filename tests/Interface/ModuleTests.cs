@@ -207,6 +207,8 @@ namespace Braritor.Tests.Interface
             Assert.Equal(_Ex("s", InterfaceFormatTypes.Bytes, new byte[] { 5 }), frames[3].Data);
             Assert.Equal(new byte[] { 1, (byte)'p', (byte)InterfaceFormatTypes.Json }, frames[4].Data.Take(3));
             Assert.Contains("\"k\":[\"lat\",\"lng\",\"alt\"]", Encoding.Unicode.GetString(frames[4].Data, 5, frames[4].Data.Length - 5));
+            var post = JsonDocument.Parse(Encoding.Unicode.GetString(frames[4].Data, 5, frames[4].Data.Length - 5)).RootElement.GetProperty("i");
+            Assert.Equal("1,2,3", string.Join(",", new[] { "lat", "lng", "alt" }.Select(k => post.GetProperty(k).GetProperty("v").GetString())));
         }
     }
 }

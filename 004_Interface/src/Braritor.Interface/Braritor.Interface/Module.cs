@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.Json;
 using System.Net.Sockets;
 using Braritor.Interface.Data;
 
@@ -321,9 +322,9 @@ namespace Braritor.Interface
                     }
 
                     var json = (
-                        @"{'name':'" + this.ModuleName +
+                        @"{'name':'" + JsonEncodedText.Encode(this.ModuleName ?? string.Empty) +
                         @"','type':'" + this.ModuleType +
-                        @"','information':'" + this.ModuleInformation +
+                        @"','information':'" + JsonEncodedText.Encode(this.ModuleInformation ?? string.Empty) +
                         @"','module':[" + (modules.Length > 0 ? modules.ToString(0, modules.Length - 1) : string.Empty) +
                         "]}"
                     ).Replace("'", "\"");
@@ -341,6 +342,7 @@ namespace Braritor.Interface
             }
             catch (Exception ex)
             {
+                this._OnErrorMessage("Error on {0}, received extend data - {1}", this._TitleName, ex.Message);
             }
         }
         /// <summary>
@@ -663,11 +665,11 @@ namespace Braritor.Interface
             switch (item.ItemType)
             {
                 case InterfaceTagTypes.Post:
-                    var json = (@"{'k':['lat','lng','alt'],'i':{'lat':{'t':'Double',v:'" +
+                    var json = (@"{'k':['lat','lng','alt'],'i':{'lat':{'t':'Double','v':'" +
                         lattitude +
-                        @"'},'lng':{'t':'Double',v:'" +
+                        @"'},'lng':{'t':'Double','v':'" +
                         longitude +
-                        @"'},'alt':{'t':'Double',v:'" +
+                        @"'},'alt':{'t':'Double','v':'" +
                         altitude +
                         @"'}}}").Replace("'", "\"");
 

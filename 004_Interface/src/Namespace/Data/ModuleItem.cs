@@ -1,3 +1,5 @@
+using System.Text.Json;
+
 namespace Braritor.Interface.Data
 {
     /// <summary>
@@ -34,7 +36,7 @@ namespace Braritor.Interface.Data
         /// <returns>json 字符串</returns>
         public string ToJson()
         {
-            return $"{{'name':'{Name}','information':'{Information}'}}";
+            return $"{{\"name\":\"{JsonEncodedText.Encode(Name ?? string.Empty)}\",\"information\":\"{JsonEncodedText.Encode(Information ?? string.Empty)}\"}}";
         }
     }
 }

@@ -30,6 +30,7 @@ namespace Braritor.Interface.Data
             {
                 case InterfaceTagTypes.Digital:
                 case InterfaceTagTypes.Analog:
+                case InterfaceTagTypes.String:
                 case InterfaceTagTypes.Post:
                 case InterfaceTagTypes.String1:
                 case InterfaceTagTypes.Composite:

@@ -57,7 +57,7 @@ namespace Braritor.Interface.Data
         /// <summary>
         /// 接口 - 发送
         /// </summary>
-        public const uint IO_SEND = 0xa0000014;
+        public const uint IO_SEND = 0xa0000104;
         /// <summary>
         /// 接口 - 消息
         /// </summary>
