@@ -137,7 +137,7 @@ namespace Braritor.Tests.Data
         }
 
         [Fact]
-        public void AlarmConfig_CopyAndUpdate_TakeTheSettingsButNotTheId()
+        public void AlarmConfig_CopyTakesTheId_UpdateTakesTheSettingsButNotTheId()
         {
             var source = NewAlarm();
             var copy = new Alarm(source);
@@ -156,7 +156,7 @@ namespace Braritor.Tests.Data
                 Assert.Equal("c.wav", config.CautionBeep);
                 Assert.True(config.IsUseAlarmPopup);
             }
-            Assert.Equal(Guid.Empty, copy.Id);
+            Assert.Equal(source.Id, copy.Id);
             Assert.Equal(id, target.Id);
             Assert.Contains(AlarmConfig.WARNING_BEEP_NAME, changed);
         }
@@ -254,6 +254,18 @@ namespace Braritor.Tests.Data
         }
 
         [Fact]
+        public void DateData_FromMissingElementOrHours_GetsEmptyHours()
+        {
+            var none = new DateData("1", null);
+            var one = new DateData("1", new XElement("Data", new XElement("Hour", new XAttribute("value", 5))));
+
+            Assert.Equal(DateData.MAX_COUNT, none.SummaryToXml.Elements("Hour").Count());
+            Assert.Equal(5, one.Hours[0].Value);
+            Assert.All(one.Hours.Skip(1), h => Assert.False(h.IsEnable || h.Minutes.Any(m => m)));
+            Assert.Equal(DateData.MAX_COUNT, one.SummaryToXml.Elements("Hour").Count());
+        }
+
+        [Fact]
         public void Schedule_Copy_CopiesEveryItemAndItsWork()
         {
             var schedule = NewSchedule();
@@ -278,6 +290,18 @@ namespace Braritor.Tests.Data
             SameXml(item.SummaryToXml, back.SummaryToXml);
             Assert.Equal(RepeatTypes.LuniYear, back.RepeatType);
             Assert.Equal("01/02", back.End);
+        }
+
+        [Fact]
+        public void Calendar_WithoutStartAndEnd_SummaryToXmlWritesThemEmpty()
+        {
+            foreach (var item in new[] { new Cal((Cal)null), new Cal(new XElement("Calendar", new XAttribute("name", "n"))) })
+            {
+                var xml = item.SummaryToXml;
+
+                Assert.Equal("", (string)xml.Attribute("start"));
+                Assert.Equal("", (string)xml.Attribute("end"));
+            }
         }
 
         [Fact]

@@ -212,7 +212,7 @@ namespace Braritor.Data.Schedule
                 {
                     try
                     {
-                        this.Hours[h] = new HourData(version, hours.ElementAt(h));
+                        this.Hours[h] = new HourData(version, hours.ElementAtOrDefault(h));
                     }
                     catch (Exception)
                     { }
@@ -236,6 +236,13 @@ namespace Braritor.Data.Schedule
                 if (element != null)
                 {
                     _SetVer1(version, element);
+                }
+                else
+                {
+                    for (int h = 0; h < MAX_COUNT; h++)
+                    {
+                        this.Hours[h] = new HourData(null);
+                    }
                 }
             }
             catch (Exception ex)

@@ -206,8 +206,8 @@ namespace Braritor.Data.Schedule
                             new XAttribute("type", (byte)Type),
                             new XAttribute("repeat-type", (byte)RepeatType),
                             new XAttribute("is-lunar", IsLunar),
-                            new XAttribute("start", Start),
-                            new XAttribute("end", End)
+                            new XAttribute("start", Start ?? ""),
+                            new XAttribute("end", End ?? "")
                     );
             }
         }

@@ -187,6 +187,7 @@ namespace Braritor.Data.Alarm
         {
             if (config != null)
             {
+                Id = config.Id;
                 IsUseAlarm = config.IsUseAlarm;
                 IsUseAlarmBeep = config.IsUseAlarmBeep;
                 WarningBeep = config.WarningBeep;
