@@ -94,10 +94,10 @@ namespace Braritor.Tests.Data
             item.SetSynchronizeCount(1);
             item.ResetSyncCount(null);
 
-            Assert.False(item.UpdateSyncCount());
-            Assert.True(item.IsSyncTimeover);
+            Assert.False(item.IsSyncTimeover);
             Assert.Equal(0, item.LastWrites);
             Assert.True(item.UpdateSyncCount());
+            Assert.True(item.IsSyncTimeover);
             Assert.Equal(lastWrites, item.LastWrites);
         }
 

@@ -42,6 +42,7 @@ namespace Braritor.Data
         public void Clear()
         {
             Items?.Clear();
+            _OnPropertyChanged("Items", Items);
         }
 
         public void AddRange(IEnumerable<_CompositeTagBaseData> source)

@@ -431,6 +431,7 @@ namespace Braritor.Data.Accumulate
                         new XAttribute("reset-day", Day),
                         new XAttribute("reset-hour", Hour),
                         new XAttribute("reset-minute", Minute),
+                        new XAttribute("reset-second", Second),
                         new XAttribute("reset-week", Week),
                     };
             }
@@ -548,6 +549,7 @@ namespace Braritor.Data.Accumulate
                 Day = ElementParsor.Int32(element.Attribute("reset-day"));
                 Hour = ElementParsor.Int32(element.Attribute("reset-hour"));
                 Minute = ElementParsor.Int32(element.Attribute("reset-minute"));
+                Second = ElementParsor.Int32(element.Attribute("reset-second"));
                 Week = ElementParsor.Int32(element.Attribute("reset-week"));
             }
             catch (Exception)

@@ -299,9 +299,9 @@ namespace Braritor.Data.Report
                 GroupName = ElementParsor.String(element.Attribute("group-name"));
                 Name = ElementParsor.String(element.Attribute("name"));
                 Description = ElementParsor.String(element.Attribute("description"));
-                Daily = new _DailyConfig(element.Element("Daily"));
-                Monthly = new _MonthlyConfig(element.Element("Monthly"));
-                Annually = new _AnnuallyConfig(element.Element("Annually"));
+                Daily = (element.Element("Daily") != null) ? new _DailyConfig(element.Element("Daily")) : Daily;
+                Monthly = (element.Element("Monthly") != null) ? new _MonthlyConfig(element.Element("Monthly")) : Monthly;
+                Annually = (element.Element("Annually") != null) ? new _AnnuallyConfig(element.Element("Annually")) : Annually;
             }
             catch (Exception)
             { }

@@ -424,7 +424,7 @@ namespace Braritor.Data.Tag
         /// <returns></returns>
         public bool UpdateSyncCount()
         {
-            if (SyncCheckedCount-- < 1)
+            if (--SyncCheckedCount < 1)
             {
                 if (IsRecordedLastValue == false)
                 {
