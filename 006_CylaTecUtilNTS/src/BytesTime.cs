@@ -88,7 +88,7 @@ namespace Braritor.Util
             startIndex++;
             Day = datas[startIndex];
             startIndex++;
-            if (datas.Length > 4)
+            if (datas.Length > startIndex)
             {
                 Hour = datas[startIndex];
             }
@@ -98,7 +98,7 @@ namespace Braritor.Util
             }
 
             startIndex++;
-            if (datas.Length > 5)
+            if (datas.Length > startIndex)
             {
                 Minute = datas[startIndex];
             }
@@ -108,7 +108,7 @@ namespace Braritor.Util
             }
 
             startIndex++;
-            if (datas.Length > 6)
+            if (datas.Length > startIndex)
             {
                 Second = datas[startIndex];
             }

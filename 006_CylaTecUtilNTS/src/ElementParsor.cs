@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace Braritor.Util
@@ -99,7 +100,7 @@ namespace Braritor.Util
         private static double _Double(string value)
         {
             double ddata;
-            return double.TryParse(value ?? "0.0", out ddata) ? ddata : 0.0;
+            return double.TryParse(value ?? "0.0", NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ddata) ? ddata : 0.0;
         }
 
 

@@ -80,7 +80,7 @@ namespace Braritor.Util
                 var file = new FileInfo(fileName);
                 if (file.Exists)
                 {
-                    using (var fs = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.Read))
+                    using (var fs = file.Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     using (var sr = new StreamReader(fs, encoding))
                     {
                         return sr.ReadToEnd();
@@ -214,8 +214,7 @@ namespace Braritor.Util
                         var result = Copy(source, target, false, true);
                         if (result == FileResults.Success)
                         {
-                            Delete(source, out message);
-                            return FileResults.Overwrite;
+                            return (Delete(source, out message) == FolderResults.Success) ? FileResults.Overwrite : FileResults.Failure;
                         }
 
                         return FileResults.Error;

@@ -65,7 +65,7 @@ namespace Braritor.Util
                 _tmp = _tmp.Replace(match.MatchString, match.GetConvert());
             }
 
-            return _tmp;
+            return _tmp.Substring(_tmp.StartsWith("\r\n", StringComparison.Ordinal) ? 2 : 1); // 매칭을 위해 붙인 "\r\n"을 뗀다.
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using System.Xml.Linq;
 using Braritor.Util;
@@ -41,6 +42,22 @@ namespace Braritor.Tests.Util
         }
 
         [Fact]
+        public void ElementParsor_Double_ReadsXmlFormOnCommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, XElement.Parse("<e d='1.5'/>").Attribute("d").Double());
+                Assert.Equal(-0.25, new XElement("e", -0.25).Double());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void Base64_BothWays()
         {
             Assert.Equal("YWJj", Base64.Encoding("abc"));
@@ -51,11 +68,13 @@ namespace Braritor.Tests.Util
         }
 
         [Theory]
-        [InlineData(new byte[] {0xE8, 0x07, 5, 18}, "2024-05-18 00:00:00")]
-        [InlineData(new byte[] {0xE8, 0x07, 5, 18, 13, 4, 59}, "2024-05-18 13:04:59")]
-        public void BytesTime_FromBytes(byte[] bytes, string expected)
+        [InlineData(0, new byte[] {0xE8, 0x07, 5, 18}, "2024-05-18 00:00:00")]
+        [InlineData(0, new byte[] {0xE8, 0x07, 5, 18, 13, 4, 59}, "2024-05-18 13:04:59")]
+        [InlineData(2, new byte[] {9, 9, 0xE8, 0x07, 5, 18}, "2024-05-18 00:00:00")]
+        [InlineData(2, new byte[] {9, 9, 0xE8, 0x07, 5, 18, 13}, "2024-05-18 13:00:00")]
+        public void BytesTime_FromBytes(int offset, byte[] bytes, string expected)
         {
-            var time = new BytesTime(bytes);
+            var time = new BytesTime(offset, bytes);
 
             Assert.Equal(expected, time.ToString());
             Assert.Equal(DateTime.Parse(expected), time.GetDateTime);
@@ -119,6 +138,15 @@ namespace Braritor.Tests.Util
         }
 
         [Fact]
+        public void QueryString_RepeatedKeyOrEmptySegments_LastWins()
+        {
+            var qs = new QueryString("type=1&&type=2&&span=60");
+
+            Assert.Equal(2, qs.Type);
+            Assert.Equal(60, qs.Span);
+        }
+
+        [Fact]
         public void Time_ParseCompareAddMinutes()
         {
             var time = Time.Parse("10:35:20");
@@ -128,8 +156,8 @@ namespace Braritor.Tests.Util
             Assert.Equal(Time.New, Time.Parse(null));
             Assert.True(time < Time.Parse("10:35:21") && time <= new Time(10, 35, 20));
             Assert.True(Time.Parse("11:00:00") > time && time >= new Time(10, 35, 20, 9));
-            Assert.Equal("11:20:00", time.AddMinutes(45).ToString());
-            Assert.Equal("09:50:00", time.AddMinutes(-45).ToString());
+            Assert.Equal("11:20:20", time.AddMinutes(45).ToString());
+            Assert.Equal("09:50:20", time.AddMinutes(-45).ToString());
         }
     }
 }

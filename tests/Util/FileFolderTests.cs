@@ -41,6 +41,22 @@ namespace Braritor.Tests.Util
             Assert.Equal(new byte[] {1, 2}, File.Read(_Root, "b.bin", out error));
         }
 
+        [Fact]
+        public void Read_FileThatCannotBeOpenedForWriting()
+        {
+            var path = _Write("ro.txt", "read only");
+            System.IO.File.SetAttributes(path, FileAttributes.ReadOnly);
+            Assert.Equal("read only", File.Read(path));
+
+            // root는 읽기 전용 속성을 넘어 쓰기로 열 수 있으므로, 쓰기로 열리지 않는 sysfs 파일로도 본다.
+            const string sys = "/sys/devices/system/cpu/online";
+            if (System.IO.File.Exists(sys))
+            {
+                Assert.NotEmpty(File.Read(sys));
+                Assert.Equal(System.IO.File.ReadAllText(sys), File.Read(sys));
+            }
+        }
+
         [Theory]
         [InlineData("var a = 1 + 2;  // sum\r\n\r\n  if (a > 2) {\r\n    b = [a , 3];\r\n  }\r\n",
             "var a=1+2;\r\nif(a > 2){\r\nb=[a,3];\r\n}")]

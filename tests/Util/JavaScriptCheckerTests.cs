@@ -27,6 +27,17 @@ namespace Braritor.Tests.Util
         }
 
         [Theory]
+        [InlineData("@T.GetValue();")]
+        [InlineData("x = @T.GetValue();")]
+        [InlineData("x = 1;\r\ny = @Tank1.SetValue(f(3)) + 1;")]
+        public void AtKeywordWithMethod_MatchLengthSpansTagCall(string script)
+        {
+            var match = Assert.Single(JavaScriptChecker.AtKeywordWithMethod("s", script));
+
+            Assert.Equal(script.LastIndexOf(')') + 1 - script.IndexOf('@'), match.MatchLength);
+        }
+
+        [Theory]
         [InlineData("x = @T.Foo(1);", TagMatchResult.InvalidMethodName)]
         [InlineData("@T.SetValue();", TagMatchResult.NoHasParameter)]
         [InlineData("@T.GetValue(1);", TagMatchResult.NoHasParameter)]
@@ -45,7 +56,7 @@ namespace Braritor.Tests.Util
         {
             var script = "x = @Tank1.GetValue() + 1;\r\n@Tank2.SetValue(x);\r\n@Tank3.SetTag(@Tag4);";
 
-            Assert.Equal("\r\nx = ___NTS_GETVALUE('Tank1') + 1;\r\n___NTS_SETVALUE('Tank2',x);\r\n" +
+            Assert.Equal("x = ___NTS_GETVALUE('Tank1') + 1;\r\n___NTS_SETVALUE('Tank2',x);\r\n" +
                          "___NTS_SETTAG('Tank3','Tag4');", JavaScriptChecker.ReplaceScript(script));
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Threading;
 using Braritor.Util;
 using Xunit;
 
@@ -43,18 +44,62 @@ namespace Braritor.Tests.Util
             return candidate(k);
         }
 
-        [Fact]
-        public void Weekly_NextDayOfWeek()
+        [Theory]
+        [InlineData(13, 7, 0)]
+        [InlineData(23, 59, 59)]
+        public void Weekly_NextDayOfWeek(int hour, int minute, int second)
         {
             for (var week = 0; week < 7; week++)
             {
                 var repeater = _New(RepeatTypes.Weekly);
                 repeater.Week = week;
+                repeater.Hour = hour;
+                repeater.Minute = minute;
+                repeater.Second = second;
                 _AssertNext(repeater, now =>
                 {
                     var days = (week - (int)now.DayOfWeek + 7) % 7;
-                    return now.Date.AddDays(days == 0 ? 7 : days).Add(new TimeSpan(13, 7, 0));
+                    return _First(now, k => now.Date.AddDays(days + 7 * k).Add(new TimeSpan(hour, minute, second)));
                 });
+            }
+        }
+
+        private class _Armed : TimeRepeater
+        {
+            public bool IsDoing => _IsDoing;
+
+            /// <summary>다음 시간을 지난 시간으로 두어 Timer가 곧 호출하게 한다.</summary>
+            public void Arm()
+            {
+                _Time = DateTime.Now.AddSeconds(-1);
+                _IsDoing = false;
+            }
+        }
+
+        [Fact]
+        public void CallThrows_ClearsBusyAndSetsNextTime()
+        {
+            using var next = new ManualResetEventSlim();
+            var repeater = new _Armed {Name = "t", RepeatType = RepeatTypes.Daily};
+            repeater.Call = done => throw new InvalidOperationException("call");
+            repeater.Message = m =>
+            {
+                if (m.Contains("Set next time"))
+                {
+                    next.Set();
+                }
+            };
+            repeater.Arm();
+            repeater.Start();
+            try
+            {
+                Assert.True(next.Wait(3000));
+                Assert.False(repeater.IsDoing);
+                Assert.False(repeater.CanCall);
+            }
+            finally
+            {
+                repeater.Stop();
             }
         }
 
@@ -81,7 +126,7 @@ namespace Braritor.Tests.Util
                 switch (type)
                 {
                     case RepeatTypes.Hour:
-                        return now.Date.AddHours(now.Hour + 1).AddMinutes(7);
+                        return _First(now, k => now.Date.AddHours(now.Hour + k).AddMinutes(7));
                     case RepeatTypes.Daily:
                         return _First(now, k => now.Date.AddDays(k).Add(hms));
                     case RepeatTypes.Monthly:

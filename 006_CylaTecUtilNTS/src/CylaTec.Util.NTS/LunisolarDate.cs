@@ -190,6 +190,7 @@ namespace Braritor.Util
             var month = calendar.GetMonth(datetime);
             var day = calendar.GetDayOfMonth(datetime);
             var leap = calendar.GetLeapMonth(year);
+            IsLeapYear = (0 < leap); //윤달이 있는 해인 경우에 참.
 
             if (0 < leap && leap <= month)
             {

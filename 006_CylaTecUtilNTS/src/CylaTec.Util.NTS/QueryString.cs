@@ -42,7 +42,7 @@ namespace Braritor.Util
                 int value = 3600;
                 if (Queries.ContainsKey("span"))
                 {
-                    int.TryParse(Queries["span"], out value);
+                    value = int.TryParse(Queries["span"], out var span) ? span : value;
                 }
                 return value;
             }
@@ -51,8 +51,8 @@ namespace Braritor.Util
         {
             get
             {
-                return (Queries.ContainsKey("begindate"))
-                            ? DateTime.Parse(Uri.UnescapeDataString(Queries["begindate"]))
+                return (Queries.ContainsKey("begindate") && DateTime.TryParse(Uri.UnescapeDataString(Queries["begindate"]), out var begin))
+                            ? begin
                             : DateTime.Now;
             }
         }
@@ -61,8 +61,8 @@ namespace Braritor.Util
         {
             get
             {
-                return (Queries.ContainsKey("enddate"))
-                            ? DateTime.Parse(Uri.UnescapeDataString(Queries["enddate"]))
+                return (Queries.ContainsKey("enddate") && DateTime.TryParse(Uri.UnescapeDataString(Queries["enddate"]), out var end))
+                            ? end
                             : DateTime.Now;
             }
         }
@@ -93,9 +93,9 @@ namespace Braritor.Util
                 {
                     var temp = item.Split(new char[] { '=' }, 2);
                     if (1 < temp.Length)
-                        Queries.Add(temp[0].Trim(), temp[1].Trim());
+                        Queries[temp[0].Trim()] = temp[1].Trim();
                     else
-                        Queries.Add(temp[0].Trim(), temp[0].Trim());
+                        Queries[temp[0].Trim()] = temp[0].Trim();
                 }
             }
         }

@@ -168,7 +168,7 @@ namespace Braritor.Util
             }
             Parameter = text.Substring(1, ii - 1);
             MatchString += string.Format("({0})", Parameter);
-            MatchLength = Match.Index + index + ii;
+            MatchLength = index + ii - Match.Index + 2; // OriginData에서 '@'(Match.Index - 1)부터 ')'(index + ii)까지
         }
 
         /// <summary>

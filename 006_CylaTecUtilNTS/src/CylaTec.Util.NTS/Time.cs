@@ -52,7 +52,7 @@ namespace Braritor.Util
         public Time AddMinutes(int minute)
         {
             var minutes = TotalMinute + minute;
-            return new Time(minutes / 60, minutes % 60, 0);
+            return new Time(minutes / 60, minutes % 60, Second, Millisecond);
         }
 
         /// <summary>

@@ -83,6 +83,8 @@ namespace Braritor.Util
                             catch(Exception ex)
                             {
                                 _OnTraceMessage("{0}, call func error {1}", Name, ex.Message);
+                                _IsDoing = false;
+                                _SetNextTime();
                             }
                             
                         }

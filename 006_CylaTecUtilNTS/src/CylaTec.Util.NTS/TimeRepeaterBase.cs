@@ -191,12 +191,12 @@ namespace Braritor.Util
                             else if ((int)now1.DayOfWeek < Week)
                                 datetime = now1.AddDays(Week - (int)now1.DayOfWeek);
                             else
-                                datetime = now1.AddDays(7);
+                                datetime = (now1 < new DateTime(now1.Year, now1.Month, now1.Day, Hour, Minute, Second)) ? now1 : now1.AddDays(7);
 
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, Hour, Minute, Second);
                             break;
                         case RepeatTypes.Hour:
-                            datetime = now1.AddHours(1);
+                            datetime = (now1 < new DateTime(now1.Year, now1.Month, now1.Day, now1.Hour, Minute, Second)) ? now1 : now1.AddHours(1);
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, datetime.Hour, Minute, Second);
                             break;
                         case RepeatTypes.Daily:
@@ -213,7 +213,9 @@ namespace Braritor.Util
                             datetime = new DateTime(now1.Year, now1.Month, now1.Day, 0, 0, 0);
                             if (BaseTime.TotalMinute <= now1.Hour * 60 + now1.Minute)
                             {
-                                datetime = datetime.AddMinutes((BaseTime.TotalMinute + ((now1.Hour * 60 + now1.Minute - BaseTime.TotalMinute) / Minutes + 1) * Minutes));
+                                datetime = (0 < Minutes) // 반복할 분이 없으면 다음 날의 기준 시간
+                                    ? datetime.AddMinutes((BaseTime.TotalMinute + ((now1.Hour * 60 + now1.Minute - BaseTime.TotalMinute) / Minutes + 1) * Minutes))
+                                    : datetime.AddDays(1).AddMinutes(BaseTime.TotalMinute);
                             }
                             else
                             {
