@@ -18,7 +18,7 @@ CREATE USER IF NOT EXISTS 'braritor'@'127.0.0.1' IDENTIFIED BY 'braritor';
 GRANT ALL PRIVILEGES ON braritor.* TO 'braritor'@'localhost';
 GRANT ALL PRIVILEGES ON braritor.* TO 'braritor'@'127.0.0.1';
 SQL
-mariadb braritor < 005_Base/src/Database/XDB/schema.sql
+mariadb braritor < Braritor.IO.Base/Database/XDB/schema.sql
 
 export BRARITOR_XDB_CONNECTION="Server=localhost;Port=3306;Database=braritor;User ID=braritor;Password=braritor"
 
