@@ -211,8 +211,7 @@ namespace Logger
         public static Action<object, string, object> Notification;
         public static void NotifyValue(object source, string name, object value)
         {
-            var func = Notification;
-            func?.Invoke(source, name, value);
+            Notification?.Invoke(source, name, value);
         }
     }
 }
