@@ -85,7 +85,7 @@ namespace Braritor.ExIO.Dde
             UseEcho = ElementParsor.Boolean(ddeElem?.Attribute("use-echo"));
 
             XElement serverElem = element.Element("Server");
-            SecurityType = (InterfaceSecurityTypes)(byte)ElementParsor.Int32(serverElem?.Attribute("security-type"));
+            SecurityType = (InterfaceSecurityTypes)ElementParsor.Int32(serverElem?.Attribute("security-type"));
             AuthenticationKey = ElementParsor.String(serverElem?.Attribute("authentication-key"));
             HostName = ElementParsor.String(serverElem?.Attribute("host-name"));
             Port = ElementParsor.Int32(serverElem?.Attribute("port"));

@@ -304,7 +304,7 @@ namespace Braritor.ExIO.Dde
 
                 lock (_TAGS_LOCK)
                 {
-                    Connector?.SynchronizeOnIndex(Tags.Select(t => new IndexSyncItem((t as _IOTagItemBase).Index, InterfaceFormatTypes.String, Encoding.Unicode.GetBytes((t as _IOTagItemBase).Value ?? ""))));
+                    Connector?.SynchronizeOnIndex(Tags.Select(t => new IndexSyncItem(t.Index, InterfaceFormatTypes.String, Encoding.Unicode.GetBytes(t.Value ?? ""))));
                 }
             }
             catch (Exception e)
