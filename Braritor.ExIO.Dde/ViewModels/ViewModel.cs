@@ -501,7 +501,7 @@ namespace Braritor.ExIO.Dde
         {
             try
             {
-                Connector?.Send((byte)2, item.Index, InterfaceFormatTypes.String, Encoding.Unicode.GetBytes(value));
+                Connector?.Send((byte)InterfaceCommands.Change, item.Index, InterfaceFormatTypes.String, Encoding.Unicode.GetBytes(value));
             }
             catch (Exception e)
             {
