@@ -356,7 +356,7 @@ namespace Braritor.Interface
             switch (formatType)
             {
                 case InterfaceFormatTypes.UInt8:
-                    return (byte)data[0];
+                    return data[0];
                 case InterfaceFormatTypes.UInt16:
                     return BitConverter.ToUInt16(data, 0);
                 case InterfaceFormatTypes.UInt32:

@@ -447,7 +447,7 @@ namespace Braritor.Interface
             {
                 bytes.AddRange(data);
             }
-            return CreateMessage((Byte)InterfaceCommands.ChangeEx, (UInt32)0, InterfaceFormatTypes.Bytes, bytes.ToArray());
+            return CreateMessage((Byte)InterfaceCommands.ChangeEx, 0, InterfaceFormatTypes.Bytes, bytes.ToArray());
         }
 
         private static byte[] _CreateMessageV1(Byte system, Byte command, UInt32 code, InterfaceFormatTypes formatType, byte[] bytes)
@@ -480,9 +480,9 @@ namespace Braritor.Interface
             List<Byte> message = new List<byte>(10);
             message.Add(_STXv2);
             message.AddRange(rdm);
-            message.AddRange(BitConverter.GetBytes((int)(buf.Length)));
+            message.AddRange(BitConverter.GetBytes(buf.Length));
             message.AddRange(buf);
-            message.AddRange(BitConverter.GetBytes((UInt16)crc));
+            message.AddRange(BitConverter.GetBytes(crc));
             message.Add(_ETXv2);
 
             return message.ToArray();
@@ -506,7 +506,7 @@ namespace Braritor.Interface
             if (0xffa0 < enc.Length)
             {
                 message.Add(LEN_TYPEOF_32);
-                message.AddRange(BitConverter.GetBytes((int)(enc.Length)));
+                message.AddRange(BitConverter.GetBytes(enc.Length));
             }
             else if (0xf0 < enc.Length)
             {
@@ -519,7 +519,7 @@ namespace Braritor.Interface
                 message.Add((Byte)(enc.Length));
             }
             message.AddRange(enc);
-            message.AddRange(BitConverter.GetBytes((UInt32)crc));
+            message.AddRange(BitConverter.GetBytes(crc));
             message.Add(_ETXv3);
 
             return message.ToArray();
