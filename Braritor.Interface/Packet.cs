@@ -190,9 +190,7 @@ namespace Braritor.Interface
                 index += 1; // [ETX]
                 size = index;
 
-                int parsedSize = 0;
-
-                return _ParseMessage(buf, out parsedSize);
+                return _ParseMessage(buf, out _);
             }
 
             size = (null != bytes) ? bytes.Length : 0;
@@ -236,9 +234,7 @@ namespace Braritor.Interface
                     index += 1; // [ETX]
                     size = index;
 
-                    int parsedSize = 0;
-
-                    return _ParseMessage(dec, out parsedSize);
+                    return _ParseMessage(dec, out _);
                 }
             }
             catch (Exception)
