@@ -59,28 +59,28 @@ namespace Braritor.Interface
                 if (_ReceivedBuffer.Count >= _MINIMUM_PACKET_LENGTH)
                 {
                     int size = 1;
-                    int sTXIndex = -1;
+                    int stxIndex = -1;
                     switch (SecurityType)
                     {
                         case InterfaceSecurityTypes.None:
-                            sTXIndex = _ReceivedBuffer.IndexOf(_STXv1);
+                            stxIndex = _ReceivedBuffer.IndexOf(_STXv1);
                             break;
                         case InterfaceSecurityTypes.Simple:
-                            sTXIndex = _ReceivedBuffer.IndexOf(_STXv2);
+                            stxIndex = _ReceivedBuffer.IndexOf(_STXv2);
                             break;
                         case InterfaceSecurityTypes.SymmetricKey:
-                            sTXIndex = _ReceivedBuffer.IndexOf(_STXv3);
+                            stxIndex = _ReceivedBuffer.IndexOf(_STXv3);
                             break;
                         case InterfaceSecurityTypes.AsymmetricKey:
-                            sTXIndex = (authentication) ? _ReceivedBuffer.IndexOf(_STXv3) : _ReceivedBuffer.IndexOf(_STXv2);
+                            stxIndex = (authentication) ? _ReceivedBuffer.IndexOf(_STXv3) : _ReceivedBuffer.IndexOf(_STXv2);
                             break;
                         default:
                             throw new NotSupportedException(string.Format("Communication type: {0}", SecurityType));
                     }
 
-                    if (-1 < sTXIndex)
+                    if (-1 < stxIndex)
                     {
-                        _ReceivedBuffer.RemoveRange(0, sTXIndex);
+                        _ReceivedBuffer.RemoveRange(0, stxIndex);
 
                         Message messageObject = _DataParsor(_ReceivedBuffer.ToArray(), authentication, key, out size);
 
