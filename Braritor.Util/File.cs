@@ -44,8 +44,8 @@ namespace Braritor.Util
             {
                 error = string.Empty;
 
-                string _File_Name_ = (fileName[0] == '\\') ? fileName.Remove(0, 1) : fileName;
-                var file = new FileInfo(Path.Combine(filePath, _File_Name_));
+                string name = (fileName[0] == '\\') ? fileName.Remove(0, 1) : fileName;
+                var file = new FileInfo(Path.Combine(filePath, name));
                 if (file.Exists)
                 {
                     using (var fs = file.OpenRead())
@@ -57,7 +57,7 @@ namespace Braritor.Util
                 }
                 else
                 {
-                    error = "Not exist file = " + _File_Name_;
+                    error = "Not exist file = " + name;
                     return null;
                 }
             }

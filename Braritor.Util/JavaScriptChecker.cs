@@ -9,7 +9,7 @@ namespace Braritor.Util
     {
         private static readonly Regex _TagNameExpression = new Regex(@"[^_0-9a-zA-Z가-힣]@[_0-9a-zA-Z가-힣]+");
 
-        private static readonly Regex _RegxOther = new Regex(@"[^_0-9a-zA-Z가-힣]@[_0-9a-zA-Z가-힣]+(\r)*(\n)*\.");
+        private static readonly Regex _TagMethodExpression = new Regex(@"[^_0-9a-zA-Z가-힣]@[_0-9a-zA-Z가-힣]+(\r)*(\n)*\.");
 
         public static List<MatchData> AtKeyword(string originName, string originData)
         {
@@ -42,7 +42,7 @@ namespace Braritor.Util
             try
             {
                 var _origin = "\r\n" + originData;
-                var matchs = _RegxOther.Matches(_origin).Cast<Match>()
+                var matchs = _TagMethodExpression.Matches(_origin).Cast<Match>()
                     .Select(m => new TagMatchData(originName, originData, m, m.Value.Split(new[] {'.'}, 2)));
                 results.AddRange(matchs);
             }
@@ -58,7 +58,7 @@ namespace Braritor.Util
         {
             var _origin = origin;
             var _tmp = "\r\n" + _origin;
-            var matchs = _RegxOther.Matches(_tmp).Cast<Match>()
+            var matchs = _TagMethodExpression.Matches(_tmp).Cast<Match>()
                 .Select(m => new TagMatchData(string.Empty, _origin, m, m.Value.Split(new[] {'.'}, 2)));
             foreach (var match in matchs)
             {

@@ -179,42 +179,42 @@ namespace Braritor.Util
         {
             try
             {
-                var now1 = DateTime.Now;
+                var now = DateTime.Now;
                 var datetime = DateTime.Now;
-                if (_Time < now1)
+                if (_Time < now)
                 {
                     switch (RepeatType)
                     {
                         case RepeatTypes.Weekly:
-                            if (Week < (int)now1.DayOfWeek)
-                                datetime = now1.AddDays(7 - (int)now1.DayOfWeek + Week);
-                            else if ((int)now1.DayOfWeek < Week)
-                                datetime = now1.AddDays(Week - (int)now1.DayOfWeek);
+                            if (Week < (int)now.DayOfWeek)
+                                datetime = now.AddDays(7 - (int)now.DayOfWeek + Week);
+                            else if ((int)now.DayOfWeek < Week)
+                                datetime = now.AddDays(Week - (int)now.DayOfWeek);
                             else
-                                datetime = (now1 < new DateTime(now1.Year, now1.Month, now1.Day, Hour, Minute, Second)) ? now1 : now1.AddDays(7);
+                                datetime = (now < new DateTime(now.Year, now.Month, now.Day, Hour, Minute, Second)) ? now : now.AddDays(7);
 
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, Hour, Minute, Second);
                             break;
                         case RepeatTypes.Hour:
-                            datetime = (now1 < new DateTime(now1.Year, now1.Month, now1.Day, now1.Hour, Minute, Second)) ? now1 : now1.AddHours(1);
+                            datetime = (now < new DateTime(now.Year, now.Month, now.Day, now.Hour, Minute, Second)) ? now : now.AddHours(1);
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, datetime.Hour, Minute, Second);
                             break;
                         case RepeatTypes.Daily:
-                            datetime = (now1 < new DateTime(now1.Year, now1.Month, now1.Day, Hour, Minute, Second)) ? now1 : now1.AddDays(1);
+                            datetime = (now < new DateTime(now.Year, now.Month, now.Day, Hour, Minute, Second)) ? now : now.AddDays(1);
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, Hour, Minute, Second);
                             break;
                         case RepeatTypes.Monthly:
-                            _Time = _GetNextMonthly(now1);
+                            _Time = _GetNextMonthly(now);
                             break;
                         case RepeatTypes.Annually:
-                            _Time = _GetNextAnnually(now1);
+                            _Time = _GetNextAnnually(now);
                             break;
                         case RepeatTypes.BaseTime:
-                            datetime = new DateTime(now1.Year, now1.Month, now1.Day, 0, 0, 0);
-                            if (BaseTime.TotalMinute <= now1.Hour * 60 + now1.Minute)
+                            datetime = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
+                            if (BaseTime.TotalMinute <= now.Hour * 60 + now.Minute)
                             {
                                 datetime = (0 < Minutes) // 반복할 분이 없으면 다음 날의 기준 시간
-                                    ? datetime.AddMinutes((BaseTime.TotalMinute + ((now1.Hour * 60 + now1.Minute - BaseTime.TotalMinute) / Minutes + 1) * Minutes))
+                                    ? datetime.AddMinutes((BaseTime.TotalMinute + ((now.Hour * 60 + now.Minute - BaseTime.TotalMinute) / Minutes + 1) * Minutes))
                                     : datetime.AddDays(1).AddMinutes(BaseTime.TotalMinute);
                             }
                             else
@@ -224,7 +224,7 @@ namespace Braritor.Util
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, datetime.Hour, datetime.Minute, Second);
                             break;
                         case RepeatTypes.TenMinute: // ex) 현재: 11:35, 11:50
-                            datetime = (now1 < new DateTime(now1.Year, now1.Month, now1.Day, now1.Hour, now1.Minute / 10 * 10 + Minute, Second)) ? now1 : now1.AddMinutes(10);
+                            datetime = (now < new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute / 10 * 10 + Minute, Second)) ? now : now.AddMinutes(10);
                             _Time = new DateTime(datetime.Year, datetime.Month, datetime.Day, datetime.Hour, datetime.Minute / 10 * 10 + Minute, Second);
                             break;
                         case RepeatTypes.NotUse:
