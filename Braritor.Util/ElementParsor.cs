@@ -68,7 +68,7 @@ namespace Braritor.Util
         private static UInt32 _UInt32(string value)
         {
             UInt32 udata;
-            return uint.TryParse(value ?? "0", out udata) ? udata : (UInt32) 0;
+            return uint.TryParse(value ?? "0", out udata) ? udata : 0;
         }
 
         public static UInt64 UInt64(this XElement element)
@@ -84,7 +84,7 @@ namespace Braritor.Util
         private static UInt64 _UInt64(string value)
         {
             UInt64 udata;
-            return ulong.TryParse(value ?? "0", out udata) ? udata : (UInt64) 0;
+            return ulong.TryParse(value ?? "0", out udata) ? udata : 0;
         }
 
         public static double Double(this XElement element)
