@@ -41,8 +41,7 @@ namespace Braritor.Util
 
             try
             {
-                var _origin = "\r\n" + originData;
-                var matchs = _TagMethodExpression.Matches(_origin).Cast<Match>()
+                var matchs = _TagMethodExpression.Matches("\r\n" + originData).Cast<Match>()
                     .Select(m => new TagMatchData(originName, originData, m, m.Value.Split(new[] {'.'}, 2)));
                 results.AddRange(matchs);
             }
@@ -56,10 +55,9 @@ namespace Braritor.Util
 
         public static string ReplaceScript(string origin)
         {
-            var _origin = origin;
-            var _tmp = "\r\n" + _origin;
+            var _tmp = "\r\n" + origin;
             var matchs = _TagMethodExpression.Matches(_tmp).Cast<Match>()
-                .Select(m => new TagMatchData(string.Empty, _origin, m, m.Value.Split(new[] {'.'}, 2)));
+                .Select(m => new TagMatchData(string.Empty, origin, m, m.Value.Split(new[] {'.'}, 2)));
             foreach (var match in matchs)
             {
                 _tmp = _tmp.Replace(match.MatchString, match.GetConvert());
