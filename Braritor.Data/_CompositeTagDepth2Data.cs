@@ -1,3 +1,0 @@
-namespace Braritor.Data
-{
-}
