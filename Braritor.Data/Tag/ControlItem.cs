@@ -508,16 +508,16 @@ namespace Braritor.Data.Tag
             switch (format)
             {
                 case FormatTypes.Int8: return (sbyte)data[0];
-                case FormatTypes.Int16: return (short)BitConverter.ToInt16(data, 0);
-                case FormatTypes.Int32: return (int)BitConverter.ToInt32(data, 0);
-                case FormatTypes.Int64: return (long)BitConverter.ToInt64(data, 0);
-                case FormatTypes.UInt8: return (byte)data[0];
-                case FormatTypes.UInt16: return (ushort)BitConverter.ToUInt16(data, 0);
-                case FormatTypes.UInt32: return (uint)BitConverter.ToUInt32(data, 0);
-                case FormatTypes.UInt64: return (ulong)BitConverter.ToUInt64(data, 0);
-                case FormatTypes.Float: return (float)BitConverter.ToSingle(data, 0);
-                case FormatTypes.Double: return (double)BitConverter.ToDouble(data, 0);
-                case FormatTypes.Boolean: return (byte)data[0];
+                case FormatTypes.Int16: return BitConverter.ToInt16(data, 0);
+                case FormatTypes.Int32: return BitConverter.ToInt32(data, 0);
+                case FormatTypes.Int64: return BitConverter.ToInt64(data, 0);
+                case FormatTypes.UInt8: return data[0];
+                case FormatTypes.UInt16: return BitConverter.ToUInt16(data, 0);
+                case FormatTypes.UInt32: return BitConverter.ToUInt32(data, 0);
+                case FormatTypes.UInt64: return BitConverter.ToUInt64(data, 0);
+                case FormatTypes.Float: return BitConverter.ToSingle(data, 0);
+                case FormatTypes.Double: return BitConverter.ToDouble(data, 0);
+                case FormatTypes.Boolean: return data[0];
             }
 
             return double.NaN;
